@@ -89,6 +89,7 @@ namespace ConnectionTile
                     cbUpdate.IsEnabled = false;
                     break;
             }
+            Update = cbUpdate.IsEnabled && cbUpdate.IsChecked.Value;
         }
 
         private void tbxTitle_TextChanged(object sender, TextChangedEventArgs e)

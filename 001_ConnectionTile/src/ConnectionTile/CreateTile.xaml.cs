@@ -4,8 +4,6 @@ using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Documents;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -271,39 +269,6 @@ namespace ConnectionTile
                 MessageBox.Show(AppResources.WarningPC, AppResources.WarningPCHead, MessageBoxButton.OK);
                 return;
             }
-        }
-
-        private Uri CreateBackgroundImage22(BitmapImage Icon)
-        {
-            Rectangle Background = new Rectangle();
-            Background.Height = 173;
-            Background.Width = 173;
-            Background.Fill = Resources["PhoneAccentBrush"] as SolidColorBrush;
-
-            System.Windows.Controls.Image IconImage = new System.Windows.Controls.Image();
-            IconImage.Height = 173;
-            IconImage.Width = 173;
-
-
-            IconImage.Source = Icon;
-
-            WriteableBitmap wb = new WriteableBitmap(173, 173);
-            Transform tbg = new TranslateTransform();
-            wb.Render(Background, tbg);
-            wb.Render(IconImage, tbg);
-            wb.Invalidate();
-
-            String filename = "imgTile.jpg";
-            using (IsolatedStorageFile iso = IsolatedStorageFile.GetUserStoreForApplication())
-            {
-                using (IsolatedStorageFileStream imageStream = iso.CreateFile("/Shared/ShellContent/" + filename))
-                {
-                    wb.SaveJpeg(imageStream, 173, 173, 0, 100);
-                }
-            }
-
-
-            return new Uri("isostore:/Shared/ShellContent/" + filename, UriKind.Absolute);
         }
         #endregion
 

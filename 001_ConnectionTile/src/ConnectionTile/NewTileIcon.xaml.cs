@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -9,19 +8,33 @@ using System.Windows.Media.Imaging;
 
 namespace ConnectionTile
 {
-    public partial class Icon : UserControl
+    public partial class NewTileIcon : UserControl
     {
-        public BitmapImage Image;
+        public BitmapImage Icon;
+        public Uri Uri;
+        public bool IsoStore; /// True if the Icon is a picture of the user's
 
-        public Icon()
+        public NewTileIcon()
         {
             InitializeComponent();
         }
 
-        public Icon(BitmapImage bitmap)
+        public NewTileIcon(string Path) : this(new Uri(Path, UriKind.Relative))
+        {
+        }
+
+        public NewTileIcon(Uri Uri)
         {
             InitializeComponent();
-            Image = bitmap;
+            this.Uri = Uri;
+            Icon = new BitmapImage(Uri);
+            IconImage.Source = Icon;
+        }
+
+        public NewTileIcon(BitmapImage bitmap)
+        {
+            InitializeComponent();
+            Icon = bitmap;
             IconImage.Source = bitmap;
             BitmapImage bi = new BitmapImage();
             bi.UriSource = new Uri("/ConnectionTile;component/Images/Wifi/Wifi1.png", UriKind.Relative);
@@ -32,6 +45,7 @@ namespace ConnectionTile
         {
             App.SelectedIcon.UnHighlight();
             Highlight();
+            App.SelectedIcon = this;
         }
 
         /// <summary>
