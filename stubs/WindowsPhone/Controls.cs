@@ -16,7 +16,6 @@ namespace System.Windows.Controls
     public class Control : FrameworkElement
     {
         public bool IsEnabled = true;
-        public Brush Background;
     }
 
     public class ContentControl : Control
@@ -176,10 +175,7 @@ namespace System.Windows.Media
     public abstract class ImageSource : DependencyObject { }
     public abstract class Transform : DependencyObject { }
 
-    public class TranslateTransform : Transform
-    {
-        public double X, Y;
-    }
+    public class TranslateTransform : Transform { }
 }
 
 namespace System.Windows.Media.Animation
@@ -210,12 +206,10 @@ namespace System.Windows.Media.Imaging
         internal readonly SKBitmap Pixels;
         public WriteableBitmap(int pixelWidth, int pixelHeight) => Pixels = new SKBitmap(pixelWidth, pixelHeight);
 
-        /// <summary>Draws a Rectangle's SolidColorBrush fill or an Image's BitmapImage into the pixels.</summary>
+        /// <summary>Draws a Rectangle's SolidColorBrush fill or an Image's BitmapImage into the pixels, at their size.</summary>
         public void Render(UIElement element, Transform transform)
         {
-            var offset = transform as TranslateTransform ?? new TranslateTransform();
-            var target = element as FrameworkElement;
-            var area = SKRect.Create((float)offset.X, (float)offset.Y, (float)target.Width, (float)target.Height);
+            var area = SKRect.Create((float)((FrameworkElement)element).Width, (float)((FrameworkElement)element).Height);
             using var canvas = new SKCanvas(Pixels);
             if (element is Shapes.Rectangle { Fill: SolidColorBrush fill })
                 canvas.DrawRect(area, new SKPaint { Color = new SKColor(fill.Color.R, fill.Color.G, fill.Color.B, fill.Color.A) });

@@ -124,7 +124,6 @@ namespace Microsoft.Phone.Shell
     public class ApplicationBarIconButton
     {
         public string Text;
-        public Uri IconUri;
         public event EventHandler Click;
         internal void OnClick() => Click?.Invoke(this, EventArgs.Empty);
     }

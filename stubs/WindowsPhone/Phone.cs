@@ -69,7 +69,7 @@ namespace WindowsPhone
         static void Execute(string line)
         {
             string[] word = line.Split(' ', 3);
-            string Arg(int i) => word.Length > i ? word[i] : throw new UserError("usage: see DESIGN.md");
+            string Arg(int i) => word.Length > i ? word[i] : throw new UserError("usage: see README.md");
             int Number(int i) => int.TryParse(Arg(i), out int n) ? n : throw new UserError("not a number: " + Arg(i));
             T Find<T>(string reference) where T : class => FindElement(reference) as T ?? throw new UserError(reference + " is no " + typeof(T).Name);
             T At<T>(List<object> list) where T : class => list.ElementAtOrDefault(Number(1)) as T ?? throw new UserError("no " + word[0] + " " + Arg(1));
@@ -176,7 +176,7 @@ namespace WindowsPhone
         static void Hold(UIElement target, string header)
         {
             var menu = Enumerable.Reverse(PathTo(Page, target)).Select(ContextMenuService.GetContextMenu).FirstOrDefault(m => m != null) ?? throw new UserError("no context menu");
-            menu.Items.OfType<MenuItem>().FirstOrDefault(i => i.Header as string == header)?.OnClick();
+            (menu.Items.OfType<MenuItem>().FirstOrDefault(i => i.Header as string == header) ?? throw new UserError("no menu item " + header)).OnClick();
         }
 
         static UIElement FindElement(string reference)
@@ -254,7 +254,7 @@ namespace WindowsPhone
                 Image image => " " + (image.Source as BitmapImage)?.UriSource,
                 _ => ""
             };
-            if (((element as Panel)?.Background ?? (element as Border)?.Background ?? (element as Control)?.Background) is SolidColorBrush brush)
+            if (((element as Panel)?.Background ?? (element as Border)?.Background) is SolidColorBrush brush)
                 text += " background " + brush.Color;
             if (element is Control { IsEnabled: false })
                 text += " disabled";

@@ -7,7 +7,7 @@ namespace System.Windows
 {
     public enum Visibility { Visible, Collapsed }
     public enum MessageBoxButton { OK, OKCancel }
-    public enum MessageBoxResult { None, OK, Cancel }
+    public enum MessageBoxResult { OK, Cancel }
 
     public class RoutedEventArgs : EventArgs { }
 

@@ -93,13 +93,13 @@ namespace ConnectionTile.Tests
         [Fact]
         public void AgentUpdatesCellularAndWifiTilesOnly()
         {
-            string output = Run(PinPredefinedWifi + "select pivotType 2\nhold #7 pin to start\nselect pivotType 4\nhold #7 pin to start\nwifi off\ncellular off\nagents\ntiles\n");
+            string output = Run(PinPredefinedWifi + "select pivotType 2\nhold #7 pin to start\nselect pivotType 4\ntype tbxTitle Cellular SMS\nhold #7 pin to start\nwifi off\ncellular off\nagents\ntiles\n");
 
             Assert.Contains("agent TileUpdaterTask ran\n", output);
             Assert.Contains("tile 0: \"ConnectionTile\"", output);
             Assert.Contains("tile 1: \"WiFi: Off\"", output);
             Assert.Contains("tile 2: \"Cellular: Off\"", output);
-            Assert.Contains("tile 3: \"New Message\"", output);
+            Assert.Contains("tile 3: \"Cellular SMS\"", output);
         }
 
         [Fact]

@@ -47,7 +47,7 @@ namespace TileUpdater
                     string tileString = tile.NavigationUri.ToString();
                 string[] uriString = tileString.Split('&');
                 string templateEnding =  uriString[2].Substring(6);
-                    if (tileString.Contains("Cellular"))
+                    if (tileString.Contains("ConnectionType=Cellular"))
                     {
                         if (!templateEnding.Equals(""))
                         {
@@ -62,7 +62,7 @@ namespace TileUpdater
                         }
 
                     }
-                    else if (tileString.Contains("WiFi"))
+                    else if (tileString.Contains("ConnectionType=WiFi"))
                     {
                         if (!templateEnding.Equals(""))
                         {
