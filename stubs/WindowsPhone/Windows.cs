@@ -1,7 +1,6 @@
 // Stands in for the phone's SDK: Silverlight's System.Windows core types, as far as the app uses them.
 using System;
 using System.Collections.Generic;
-using System.Windows.Controls;
 
 namespace System.Windows
 {
