@@ -1,5 +1,6 @@
 using System.IO;
 using System.IO.IsolatedStorage;
+using System.Text.RegularExpressions;
 using Microsoft.Phone.Scheduler;
 using SkiaSharp;
 using WindowsPhone;
@@ -53,13 +54,15 @@ namespace ConnectionTile.Tests
         }
 
         [Fact]
-        public void CreatedCellularTileGetsAColouredBackground()
+        public void CreatedCellularTilesKeepTheirColouredBackgrounds()
         {
-            // Cellular, update on, the colour red, the third icon, then the preview's pin button
-            string output = Run("start\ntap stackPanel\ntap rbCellular\ncheck cbUpdate\nselect lpkColors 9\ntap #26\nbutton 0\ntap #7\ntiles\n");
+            // Cellular, update on, the colour red, the third icon, then the preview's pin button; then a blue one
+            string output = Run("start\ntap stackPanel\ntap rbCellular\ncheck cbUpdate\nselect lpkColors 9\ntap #26\nbutton 0\ntap #7\nselect lpkColors 1\ntap #7\ntiles\n");
 
-            Assert.Matches(@"tile 1: ""Cellular: On"" background isostore:/Shared/ShellContent/imgTile\.jpg uri /MainPage\.xaml\?ConnectionType=Cellular&TileID=\d+&Title=Cellular&PrePath=/ConnectionTile;&IconPath=Images/Airplane/Airplane3\.png&Update=true", output);
-            using var jpeg = IsolatedStorageFile.GetUserStoreForApplication().OpenFile("Shared/ShellContent/imgTile.jpg", FileMode.Open);
+            var red = Regex.Match(output, @"tile 1: ""Cellular: On"" background isostore:/(Shared/ShellContent/imgTile\d+\.jpg) uri /MainPage\.xaml\?ConnectionType=Cellular&TileID=\d+&Title=Cellular&PrePath=/ConnectionTile;&IconPath=Images/Airplane/Airplane3\.png&Update=true");
+            Assert.True(red.Success, output);
+            Assert.Matches(@"tile 2: ""Cellular: On"" background isostore:/Shared/ShellContent/imgTile\d+\.jpg", output);
+            using var jpeg = IsolatedStorageFile.GetUserStoreForApplication().OpenFile(red.Groups[1].Value, FileMode.Open);
             var pixel = SKBitmap.Decode(jpeg).GetPixel(86, 86);
             Assert.True(pixel.Red > 200 && pixel.Green < 60 && pixel.Blue < 40, pixel.ToString());
         }
@@ -75,10 +78,13 @@ namespace ConnectionTile.Tests
         [Fact]
         public void TileWithUpdateShowsTheStateTheUserLeft()
         {
-            string output = Run(PinPredefinedWifi + "tile 1\nwifi off\nback\ntiles\n");
+            // Wi-Fi tiles: with update, without it, and with update and its own title; the last one is tapped
+            string output = Run(PinPredefinedWifi + "uncheck cbUpdate\nhold #9 pin to start\ncheck cbUpdate\ntype tbxTitle Home\nhold #11 pin to start\ntile 3\nwifi off\nback\ntiles\n");
 
-            Assert.Contains("> tile 1\nscreen: ConnectionSettingsTask ConnectionSettingsType=\"WiFi\"", output);
+            Assert.Contains("> tile 3\nscreen: ConnectionSettingsTask ConnectionSettingsType=\"WiFi\"", output);
             Assert.Contains("screen: Start\n> tiles\ntile 0: \"ConnectionTile\" background  uri /\ntile 1: \"WiFi: Off\"", output);
+            Assert.Contains("tile 2: \"WiFi\"", output);
+            Assert.Contains("tile 3: \"Home: Off\"", output);
         }
 
         [Fact]
@@ -91,15 +97,16 @@ namespace ConnectionTile.Tests
         }
 
         [Fact]
-        public void AgentUpdatesCellularAndWifiTilesOnly()
+        public void AgentUpdatesOnlyCellularAndWifiTilesWithUpdate()
         {
-            string output = Run(PinPredefinedWifi + "select pivotType 2\nhold #7 pin to start\nselect pivotType 4\ntype tbxTitle Cellular SMS\nhold #7 pin to start\nwifi off\ncellular off\nagents\ntiles\n");
+            string output = Run(PinPredefinedWifi + "select pivotType 2\nhold #7 pin to start\nuncheck cbUpdate\nhold #9 pin to start\nselect pivotType 4\ntype tbxTitle Cellular SMS\nhold #7 pin to start\nwifi off\ncellular off\nagents\ntiles\n");
 
             Assert.Contains("agent TileUpdaterTask ran\n", output);
             Assert.Contains("tile 0: \"ConnectionTile\"", output);
             Assert.Contains("tile 1: \"WiFi: Off\"", output);
             Assert.Contains("tile 2: \"Cellular: Off\"", output);
-            Assert.Contains("tile 3: \"Cellular SMS\"", output);
+            Assert.Contains("tile 3: \"Cellular\"", output);
+            Assert.Contains("tile 4: \"Cellular SMS\"", output);
         }
 
         [Fact]

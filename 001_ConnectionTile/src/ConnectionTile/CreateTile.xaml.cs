@@ -165,13 +165,13 @@ namespace ConnectionTile
             if (!App.SelectedIcon.IsoStore)
             {
                 if (lpkColors.SelectedIndex != 0)
-                    NewTileData.BackgroundImage = App.CreateBackgroundImage(App.SelectedIcon.Icon, GetColorFromHexa((lpkColors.SelectedItem as TileColor).ColorCode), "");
+                    NewTileData.BackgroundImage = App.CreateBackgroundImage(App.SelectedIcon.Icon, GetColorFromHexa((lpkColors.SelectedItem as TileColor).ColorCode), DateTime.Now.Ticks.ToString());
                 else
                     NewTileData.BackgroundImage = App.SelectedIcon.Uri;
             }
             else
             {
-                NewTileData.BackgroundImage = App.CreateBackgroundImage(App.SelectedIcon.Icon, Resources["PhoneAccentBrush"] as SolidColorBrush, "");
+                NewTileData.BackgroundImage = App.CreateBackgroundImage(App.SelectedIcon.Icon, Resources["PhoneAccentBrush"] as SolidColorBrush, DateTime.Now.Ticks.ToString());
             }
             
             //Titlename 

@@ -62,10 +62,10 @@ namespace ConnectionTile
                         // The App was closed while in ConnectionSettings, but we have to update the Tile and GoBack at the end
                         UpdateTile();
                         NavigationService.GoBack();
-                        break;
+                        return;
                     case "GoBack":
                         NavigationService.GoBack();
-                        break;
+                        return;
                 }
 
                 // Important! This prevents going to ConnectionSettings, if the user wants to navigate back
@@ -151,9 +151,9 @@ namespace ConnectionTile
             // We only need to update Tiles, which are updateable, but we don't know which one it is, the MainPage-Tiles which called the ConnectionSettingsTask can be different
             foreach (ShellTile ShellTile in ShellTile.ActiveTiles)
             {
-                if (ShellTile.NavigationUri.ToString().Contains("ConnectionType=" + NavigationContext.QueryString["WhatUpdate"]))
+                if (ShellTile.NavigationUri.ToString().Contains("ConnectionType=" + NavigationContext.QueryString["WhatUpdate"]) && ShellTile.NavigationUri.ToString().Contains("&Update=true"))
                 {
-                    string Title = NavigationContext.QueryString["Title"];
+                    string Title = ShellTile.NavigationUri.ToString().Split('&')[2].Substring(6);
                     string State = App.GetConnectionState(NavigationContext.QueryString["WhatUpdate"]);
                     if (Title.Length >= 1)
                         Title += ": ";

@@ -36,9 +36,6 @@ namespace ConnectionTile
             InitializeComponent();
             Icon = bitmap;
             IconImage.Source = bitmap;
-            BitmapImage bi = new BitmapImage();
-            bi.UriSource = new Uri("/ConnectionTile;component/Images/Wifi/Wifi1.png", UriKind.Relative);
-            IconImage.Source = bi;
         }
 
         private void LayoutRoot_Tap(object sender, GestureEventArgs e)

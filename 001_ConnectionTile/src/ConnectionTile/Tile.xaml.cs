@@ -72,7 +72,7 @@ namespace ConnectionTile
         }
         private void MenuPinToStart_Click(object sender, RoutedEventArgs e)
         {
-            ShellTile ShellTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("TileID=" + TileId.ToString()));
+            ShellTile ShellTile = ShellTile.ActiveTiles.FirstOrDefault(x => x.NavigationUri.ToString().Contains("TileID=" + TileId.ToString() + "&"));
             if (ShellTile == null) // We don't want to create a tile, which already exists
             {
                 StandardTileData MainTileData = new StandardTileData();

@@ -41,7 +41,7 @@ namespace TileUpdater
 
             foreach (ShellTile tile in ShellTile.ActiveTiles)
             {
-                if (iteration > 0)
+                if (iteration > 0 && tile.NavigationUri.ToString().Contains("&Update=true"))
                 {
                 StandardTileData standardTile = new StandardTileData();
                     string tileString = tile.NavigationUri.ToString();
