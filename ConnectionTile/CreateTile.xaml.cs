@@ -220,8 +220,8 @@ namespace ConnectionTile
             {
                 Random RandomTileIDCreater = new Random();
                 int RandomTileID = RandomTileIDCreater.Next(0, 100000);
-                String IconPath2 = App.SelectedIcon.Icon.UriSource.ToString();
-                ShellTile.Create(new Uri("/MainPage.xaml?ConnectionType=" + ConnectionType.ToString() + "&TileID=" + RandomTileID.ToString() + "&Title=" + tbxTitle.Text + "&PrePath=/ConnectionTile;&IconPath=" + IconPath2.Substring(IconPath2.IndexOf(';') + 1) + "&Update=" + updateTile, UriKind.Relative), NewTileData);
+                String IconPath = App.SelectedIcon.Icon.UriSource.ToString();
+                ShellTile.Create(new Uri("/MainPage.xaml?ConnectionType=" + ConnectionType + "&TileID=" + RandomTileID.ToString() + "&Title=" + tbxTitle.Text + "&PrePath=/ConnectionTile;&IconPath=" + IconPath.Substring(IconPath.IndexOf(';') + 1) + "&Update=" + updateTile, UriKind.Relative), NewTileData);
             }
             catch (InvalidOperationException)
             {

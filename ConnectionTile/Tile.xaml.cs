@@ -78,7 +78,7 @@ namespace ConnectionTile
                 StandardTileData MainTileData = new StandardTileData();
                 MainTileData.Title = PreDefined.TileTitle;
                 string Update = "false";
-                string Outside = "";
+                string State = "";
                 if (PreDefined.Update)
                 {
                     Update = "true";
@@ -87,24 +87,24 @@ namespace ConnectionTile
                     {
                         case ConnectionSettingsType.Cellular:
                             if (Microsoft.Phone.Net.NetworkInformation.DeviceNetworkInformation.IsCellularDataEnabled)
-                                Outside = "On";
+                                State = "On";
                             else
-                                Outside = "Off";
+                                State = "Off";
                             break;
                         case ConnectionSettingsType.WiFi:
                             if (Microsoft.Phone.Net.NetworkInformation.DeviceNetworkInformation.IsWiFiEnabled)
-                                Outside = "On";
+                                State = "On";
                             else
-                                Outside = "Off";
+                                State = "Off";
                             break;
                     }
-                    MainTileData.Title = PreDefined.TileTitle + ": " + Outside;
+                    MainTileData.Title = PreDefined.TileTitle + ": " + State;
                 }
                 MainTileData.BackgroundImage = new Uri(IconPath, UriKind.Relative);
 
                 ShellTile.Create(new Uri("/MainPage.xaml?ConnectionType=" + ConnectionTypeString + "&TileID=" + TileId.ToString() + "&Title="
                 + PreDefined.TileTitle + "&PrePath=/ConnectionTile;" +
-                "" + "&IconPath=" + IconPath.Substring(IconPath.IndexOf(';') + 1) + "&Update=" + Update, UriKind.Relative), MainTileData);
+                "&IconPath=" + IconPath.Substring(IconPath.IndexOf(';') + 1) + "&Update=" + Update, UriKind.Relative), MainTileData);
             }
         }
 

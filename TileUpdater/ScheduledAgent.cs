@@ -45,36 +45,36 @@ namespace TileUpdater
                 {
                 StandardTileData standardTile = new StandardTileData();
                     string tileString = tile.NavigationUri.ToString();
-                string[] uriString = tileString.Split('&');
-                string templateEnding =  uriString[2].Substring(6);
+                string[] uriParts = tileString.Split('&');
+                string title =  uriParts[2].Substring(6);
                     if (tileString.Contains("ConnectionType=Cellular"))
                     {
-                        if (!templateEnding.Equals(""))
+                        if (!title.Equals(""))
                         {
-                            templateEnding +=": ";
+                            title +=": ";
                         }
 
                     if (DeviceNetworkInformation.IsCellularDataEnabled){
-                        standardTile.Title = templateEnding+"On";
+                        standardTile.Title = title+"On";
                         }
                     else{
-                        standardTile.Title=templateEnding+"Off";
+                        standardTile.Title=title+"Off";
                         }
 
                     }
                     else if (tileString.Contains("ConnectionType=WiFi"))
                     {
-                        if (!templateEnding.Equals(""))
+                        if (!title.Equals(""))
                         {
-                            templateEnding += ": ";
+                            title += ": ";
                         }
                         if (DeviceNetworkInformation.IsWiFiEnabled)
                         {
-                            standardTile.Title = templateEnding+"On";
+                            standardTile.Title = title+"On";
                         }
                         else
                         {
-                            standardTile.Title = templateEnding+"Off";
+                            standardTile.Title = title+"Off";
                         }
 
                     }
